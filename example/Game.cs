@@ -22,7 +22,7 @@ public class Game
         return game;
     }
 
-    static GameObject Make(string name, float x, float y, Transform parent = null, string tag = "Untagged")
+    static GameObject Make(string name, float x = 0, float y = 0, Transform parent = null, string tag = "Untagged")
     {
         var made = new GameObject(name) { tag = tag };
         made.transform.parent = parent;
@@ -30,98 +30,86 @@ public class Game
         return made;
     }
 
-    static T Add<T>(string name, float x, float y, Transform parent = null) where T : Component, new() => Make(name, x, y, parent).AddComponent<T>();
-
+    static T Add<T>(GameObject to) where T : Component, new() => to.AddComponent<T>();
     static AudioClip Clip(string name) => new() { name = name };
-
     static Sprite Blank(string name = "blank") => new() { name = name };
 
-    BitmapText Label(string text, Transform parent, float x, float y)
+    GameObject Label(string text, GameObject parent)
     {
-        var label = Add<BitmapText>(text, x, y, parent);
-        label.charPrefab = letterPrefab;
-        label.charContainer = label.transform;
-        label.defaultText = text;
-        label.alignment = BitmapText.Alignment.center;
+        var label = Add<BitmapText>(Make(text, parent.transform.position.x, parent.transform.position.y, parent.transform));
+        (label.charPrefab, label.charContainer, label.defaultText, label.alignment) = (letterPrefab, label.transform, text, BitmapText.Alignment.center);
         labels.Add(label);
-        return label;
+        return parent;
     }
 
     static Indicator Indicator(string name, float x)
     {
-        var indicator = Add<Indicator>(name, x, -4);
-        indicator.indicator = Make("indicator", x, -4, indicator.transform).transform;
-        indicator.danger = Make("danger", x, -4, indicator.transform).transform;
-        indicator.ok = Make("ok", x, -4, indicator.transform).transform;
+        var indicator = Add<Indicator>(Make(name, x, -4));
+        Transform Band(string band) => Make(band, x, -4, indicator.transform).transform;
+        (indicator.indicator, indicator.danger, indicator.ok) = (Band("indicator"), Band("danger"), Band("ok"));
         return indicator;
     }
 
     void Build()
     {
-        Add<Camera>("Main Camera", 0, 0).gameObject.tag = "MainCamera";
-        Resources.Import("nfo-font_6x8", Enumerable.Range(32, 96).Select(c => (UnityEngine.Object)Blank(((char)c).ToString())).ToArray());
-        var prefabs = Make("prefabs", 0, 0);
+        Add<Camera>(Make("Main Camera", tag: "MainCamera"));
+        Resources.Import("nfo-font_6x8", Enumerable.Range(32, 96).Select(c => Blank(((char)c).ToString())).ToArray());
+        var prefabs = Make("prefabs");
         prefabs.SetActive(false);
-        letterPrefab = Add<BitmapLetter>("letter", 0, 0, prefabs.transform);
-        letterPrefab.SpriteRenderer = letterPrefab.gameObject.AddComponent<SpriteRenderer>();
+        letterPrefab = Add<BitmapLetter>(Make("letter", parent: prefabs.transform));
+        letterPrefab.SpriteRenderer = Add<SpriteRenderer>(letterPrefab.gameObject);
 
         var flowers = JsonConvert.DeserializeObject<Flower[]>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "flowers.json")));
         foreach (var flower in flowers) (flower.stem1, flower.stem2, flower.flower) = (Blank(), Blank(), Blank());
-        Make("flower pot", 0, -3, tag: "Pot").AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 1);
-        Add<CreateFlower>("flower", 0, -2.5f);
-
-        var sfx = Add<SfxController>("sfx", 0, 0);
+        Add<BoxCollider2D>(Make("flower pot", 0, -3, tag: "Pot")).size = new Vector2(1.5f, 1);
+        Add<CreateFlower>(Make("flower", 0, -2.5f));
+        var sfx = Add<SfxController>(Make("sfx"));
         typeof(SfxController).GetField("MAXNUMBEROFSOUNDS", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(sfx, 8);
-        var particles = Add<ParticleSystemController>("particles", 0, -2);
-        particles.particleSystem = particles.gameObject.AddComponent<ParticleSystem>();
+        var particles = Add<ParticleSystemController>(Make("particles", 0, -2));
+        particles.particleSystem = Add<ParticleSystem>(particles.gameObject);
 
-        controller = Add<GameController>("game", 0, 0);
+        controller = Add<GameController>(Make("game"));
         controller.flowers = flowers;
         controller.waterIndicator = Indicator("water indicator", -5.5f);
         controller.lightIndicator = Indicator("light indicator", -4.5f);
         controller.deadPlant = Make("dead plant", 0, -2.5f);
-        var gameOver = Add<GameOver>("game over", 0, 1);
-        gameOver.speed = 4;
-        for (int i = 0; i < 4; i++) Make("piece", i - 1.5f, 1, gameOver.transform);
-        controller.gameoverLogo = gameOver.gameObject;
-        var button = Add<PixelButton>("start button", 0, -0.5f);
-        button.fillRendere = Add<SpriteRenderer>("fill", 0, -0.5f, button.transform);
+        controller.gameoverLogo = Make("game over", 0, 1);
+        Add<GameOver>(controller.gameoverLogo).speed = 4;
+        for (int i = 0; i < 4; i++) Make("piece", i - 1.5f, 1, controller.gameoverLogo.transform);
+        controller.startButton = Make("start button", 0, -0.5f);
+        var button = Add<PixelButton>(controller.startButton);
+        button.fillRendere = Add<SpriteRenderer>(Make("fill", 0, -0.5f, button.transform));
         button.fillRendere.size = new Vector2(2, 0.5f);
-        button.borderRendere = Add<SpriteRenderer>("border", 0, -0.5f, button.transform);
-        button.boxCollider = button.gameObject.AddComponent<BoxCollider2D>();
-        Label("START", button.transform, 0, -0.5f);
-        controller.startButton = button.gameObject;
-        controller.nextLevelOverLay = Label("NEXT LEVEL", Make("next level overlay", 0, 0).transform, 0, 0).transform.parent.gameObject;
-        controller.wonOverlay = Label("YOU WON", Make("won overlay", 0, 0).transform, 0, 0).transform.parent.gameObject;
+        button.borderRendere = Add<SpriteRenderer>(Make("border", 0, -0.5f, button.transform));
+        button.boxCollider = Add<BoxCollider2D>(controller.startButton);
+        Label("START", controller.startButton);
+        controller.nextLevelOverLay = Label("NEXT LEVEL", Make("next level overlay"));
+        controller.wonOverlay = Label("YOU WON", Make("won overlay"));
         (controller.sfxGrow, controller.sfxNextLevel, controller.sfxYouWon, controller.sfxGameOver) = (Clip("grow"), Clip("next level"), Clip("you won"), Clip("game over"));
 
-        lightSwitch = Add<Switch>("light switch", -4, 3);
-        lightSwitch.overlay = Make("darkness", 0, 0);
+        lightSwitch = Add<Switch>(Make("light switch", -4, 3));
+        (lightSwitch.overlay, lightSwitch.sfxSwitching) = (Make("darkness"), Clip("switching"));
         lightSwitch.overlay.SetActive(false);
-        lightSwitch.sfxSwitching = Clip("switching");
-        var pipe = Add<WaterPipe>("water pipe", 4, 2);
-        pipe.animator = pipe.gameObject.AddComponent<Animator>();
-        pipe.audioSource = pipe.gameObject.AddComponent<AudioSource>();
+        var pipe = Add<WaterPipe>(Make("water pipe", 4, 2));
+        (pipe.animator, pipe.audioSource) = (Add<Animator>(pipe.gameObject), Add<AudioSource>(pipe.gameObject));
         pipe.audioSource.clip = Clip("running water");
 
-        Make("floor", 4, -4.5f, tag: "Floor").AddComponent<BoxCollider2D>().size = new Vector2(3, 1);
-        pot = Add<WaterPot>("watering pot", 4, -4);
-        pot.gameObject.AddComponent<Rigidbody2D>();
-        pot.gameObject.AddComponent<BoxCollider2D>();
-        pot.floorPosition = Make("floor position", 4, -4).transform;
-        pot.potWaterLevelIndicator = Make("pot water level", 4, -4, pot.transform).transform;
-        pot.audioSource = pot.gameObject.AddComponent<AudioSource>();
+        Add<BoxCollider2D>(Make("floor", 4, -4.5f, tag: "Floor")).size = new Vector2(3, 1);
+        pot = Add<WaterPot>(Make("watering pot", 4, -4));
+        Add<Rigidbody2D>(pot.gameObject);
+        Add<BoxCollider2D>(pot.gameObject);
+        (pot.floorPosition, pot.potWaterLevelIndicator) = (Make("floor position", 4, -4).transform, Make("pot water level", 4, -4, pot.transform).transform);
+        pot.audioSource = Add<AudioSource>(pot.gameObject);
         pot.audioSource.clip = Clip("pouring");
 
-        title = Add<Logo>("title", 0, 3.5f);
-        Label("FLOWER", title.transform, 0, 3.5f);
+        title = Add<Logo>(Label("FLOWER", Make("title", 0, 3.5f)));
     }
 
     // One command; returns what the player sees after it, or one line saying why the command was not taken.
     public string Do(string line)
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        var numbers = words.Skip(1).Select(w => float.TryParse(w, CultureInfo.InvariantCulture, out var n) && float.IsFinite(n) ? n : float.NaN).ToArray();
+        var numbers = words.Skip(1).Select(w => float.TryParse(w, CultureInfo.InvariantCulture, out var n) ? n : float.NaN).ToArray();
         bool Numbers(int count) => numbers.Length == count && numbers.All(float.IsFinite);
         switch (words.FirstOrDefault())
         {
@@ -129,12 +117,10 @@ public class Game
             case "drag" when Numbers(2): Drag(new Vector3(numbers[0], numbers[1], 0)); break;
             case "light" when Numbers(0): lightSwitch.Toggle(); break;
             case "tap" when Numbers(0): WaterPipe.Instance.Toggle(); break;
-            case "start" when Numbers(0):
-                if (!controller.startButton.activeInHierarchy) return "the start button is not shown";
-                controller.Restart();
-                break;
+            case "start" when Numbers(0) && controller.startButton.activeInHierarchy: controller.Restart(); break;
+            case "start": return "the start button is not shown";
             case "wait" or "drag": return "needs numbers: wait S, drag X Y";
-            default: return "unknown command: " + line + " (commands: wait S, light, tap, drag X Y, start)";
+            default: return "unknown command; commands: wait S, light, tap, drag X Y, start";
         }
         return Status();
     }
@@ -144,29 +130,27 @@ public class Game
     {
         var from = pot.transform.position;
         Engine.MouseDown(Camera.main.WorldToScreenPoint(from));
-        for (int i = 1; i <= 10; i++)
+        for (int i = 1; i <= 11; i++)
         {
-            Engine.MouseMove(Camera.main.WorldToScreenPoint(from + (to - from) * (i / 10f)));
+            Engine.MouseMove(Camera.main.WorldToScreenPoint(from + (to - from) * Math.Min(i / 10f, 1)));
             Engine.Frame();
         }
-        Engine.Frame();
         Engine.MouseUp();
     }
 
-    public static string Text(BitmapText label) =>
-        string.Concat(Enumerable.Range(0, label.charContainer.childCount).Select(i => label.charContainer.GetChild(i).GetComponent<SpriteRenderer>().sprite.name));
+    public static IEnumerable<Transform> Children(Transform parent) => Enumerable.Range(0, parent.childCount).Select(parent.GetChild);
+    public static string Text(BitmapText label) => string.Concat(Children(label.charContainer).Select(c => c.GetComponent<SpriteRenderer>().sprite.name));
 
     public string Status()
     {
-        var flower = controller.flowers[controller.level];
-        var parts = CreateFlower.Instance.transform;
-        int Count(string name) => Enumerable.Range(0, parts.childCount).Count(i => parts.GetChild(i).gameObject.name == name);
-        string Shown(GameObject shown) => shown.activeInHierarchy ? "shown" : "hidden";
-        var sounds = string.Join(", ", Engine.soundsStarted.Select(clip => clip.name));
+        var (flower, parts, sounds) = (controller.flowers[controller.level], CreateFlower.Instance.transform, string.Join(", ", Engine.soundsStarted.Select(c => c.name)));
+        int Count(string name) => Children(parts).Count(c => c.gameObject.name == name);
+        string On(bool on, string yes = "on", string no = "off") => on ? yes : no;
+        string Shown(GameObject shown) => On(shown.activeSelf, "shown", "hidden");
         Engine.soundsStarted.Clear();
         return FormattableString.Invariant($"""
             time {Time.time:0.00} s | level {controller.level}, iteration {controller.flowerIteration} | light {GameController.flowerLightLevel:0.00} in {flower.minLight}-{flower.maxLight} | water {GameController.flowerWaterLevel:0.00} in {flower.minWater}-{flower.maxWater}
-            pot: water {GameController.potWaterLevel:0.00} at {(Vector2)pot.transform.position}, {(WaterPot.onFloor ? "on the floor" : "off the floor")}, {(pot.transform.eulerAngles.z != 0 ? "pouring" : "not pouring")} | switch {(Switch.on ? "on" : "off")} | tap {(WaterPipe.on ? "on" : "off")}
+            pot: water {GameController.potWaterLevel:0.00} at {pot.transform.position}, {On(WaterPot.onFloor)} the floor, {On(pot.transform.eulerAngles.z == 0, "not ", "")}pouring | switch {On(Switch.on)} | tap {On(WaterPipe.on)}
             flower: {Count("Stem")} stems, {Count("Flower")} flowers | particles {ParticleSystemController.Instance.particleSystem.particleCount} | sounds: {sounds}
             labels: {string.Join(" ", labels.Where(l => l.gameObject.activeInHierarchy).Select(l => $"\"{Text(l).Trim()}\""))} | dead plant {Shown(controller.deadPlant)} | game over {Shown(controller.gameoverLogo)}
             """);

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine (not Unity): the host's side. It loads a scene, runs frames (Awake, Start, 2D triggers,
-// Update, coroutines), passes the mouse on, and tells which sounds were started. No renderer.
+// Stand-in for the Unity engine, not Unity: the host's side. Loads a scene, runs frames, passes the mouse on. No renderer.
 using System.Reflection;
 namespace UnityEngine;
 
@@ -12,13 +11,13 @@ public static class Engine
     static GameObject pressed;
     static Dictionary<FieldInfo, object> initialStatics;
 
-    // As entering play mode reloads the scripts: no objects, time 0, the scripts' static fields as at first load.
+    // As entering play mode: no objects, time 0, the scripts' static fields as at first load.
     public static void EnterPlayMode()
     {
         var scripts = Assembly.Load("Assembly-CSharp");
-        initialStatics ??= scripts.GetTypes().SelectMany(t => Enumerable.Repeat(t, 1).Concat(Bases(t, scripts)))
+        initialStatics ??= scripts.GetTypes().Concat(scripts.GetTypes().Select(t => t.BaseType).Where(b => b?.Assembly == scripts))
             .Where(t => !t.ContainsGenericParameters).Distinct()
-            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            .SelectMany(t => t.GetFields(BindingFlags.Static | Object.Declared))
             .Where(f => !f.IsLiteral).ToDictionary(f => f, f => f.GetValue(null));
         foreach (var (field, value) in initialStatics) field.SetValue(null, value);
         scene.Clear(); coroutines.Clear(); soundsStarted.Clear(); touching.Clear();
@@ -27,12 +26,7 @@ public static class Engine
         PlayerPrefs.Reload();
     }
 
-    static IEnumerable<Type> Bases(Type type, Assembly scripts)
-    {
-        for (var b = type.BaseType; b != null && b.Assembly == scripts; b = b.BaseType) yield return b;
-    }
-
-    // Drops the previous scene's objects but those kept by DontDestroyOnLoad, builds the new one, then wakes it.
+    // Drops the previous scene's objects but those kept by DontDestroyOnLoad.
     public static void LoadScene(Action build)
     {
         foreach (var g in scene.Where(g => !g.keep && g.transform.parent == null).ToList()) g.Remove();
@@ -46,10 +40,10 @@ public static class Engine
             if (!script.awoken && Live(script)) { script.awoken = true; Send(script, "Awake"); }
     }
 
-    public static void Frame(float deltaTime = .02f)
+    public static void Frame()
     {
-        Time.deltaTime = deltaTime;
-        Time.time += deltaTime;
+        Time.deltaTime = .02f;
+        Time.time += .02f;
         var due = coroutines.ToList();
         Wake(scene);
         foreach (var script in Scripts(scene))
@@ -61,9 +55,9 @@ public static class Engine
             if (Live(coroutine.owner)) coroutine.Step(); else coroutines.Remove(coroutine);
     }
 
-    public static void Run(float seconds, float deltaTime = .02f)
+    public static void Run(float seconds)
     {
-        for (int i = (int)MathF.Round(seconds / deltaTime); i > 0; i--) Frame(deltaTime);
+        for (int i = (int)MathF.Round(seconds / .02f); i > 0; i--) Frame();
     }
 
     public static void MouseMove(Vector3 screenPoint) => Input.mousePosition = screenPoint;
@@ -106,12 +100,12 @@ public static class Engine
         foreach (var script in Scripts([target])) if (Live(script)) Send(script, message, argument);
     }
 
-    // Unity's messages: found by name on the script's class or its base classes, private ones too.
+    // Found by name on the script's class or its base classes, private ones too.
     static void Send(MonoBehaviour script, string message, object argument = null)
     {
         for (var type = script.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
         {
-            var method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            var method = type.GetMethod(message, BindingFlags.Instance | Object.Declared);
             if (method == null) continue;
             method.Invoke(script, BindingFlags.DoNotWrapExceptions, null, method.GetParameters().Length == 0 ? null : [argument], null);
             return;

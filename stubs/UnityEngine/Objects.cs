@@ -1,18 +1,18 @@
-// Stand-in for the Unity engine (not Unity): objects, components and assets, only the members the game's scripts call.
+// Stand-in for the Unity engine, not Unity: the objects, components and assets that the scripts call.
 using System.Collections;
-using System.Globalization;
 using System.Reflection;
 namespace UnityEngine;
 
 public class Object
 {
     public string name { get; set; }
+    internal const BindingFlags Declared = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
     public static void Destroy(Object obj) => (obj as GameObject)?.Remove();
     public static void DestroyImmediate(Object obj) => Destroy(obj);
-    public static void DontDestroyOnLoad(Object target) => ((target as Component)?.gameObject ?? (GameObject)target).keep = true;
+    public static void DontDestroyOnLoad(Object target) => ((GameObject)target).keep = true;
 
-    // A new object with copies of the original's components; references to the original's own components point at the copies.
+    // References to the original's own components point at the copies.
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
     {
         var source = ((Component)(Object)original).gameObject;
@@ -22,14 +22,12 @@ public class Object
         {
             var copy = copies[component] = (Component)component.MemberwiseClone();
             copy.gameObject = clone;
-            if (copy is MonoBehaviour script) script.awoken = script.started = false;
             clone.components.Add(copy);
         }
         foreach (var copy in clone.components.Skip(1))
-            for (var type = copy.GetType(); type != typeof(Component); type = type.BaseType)
-                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (field.GetValue(copy) is Component reference && copies.TryGetValue(reference, out var replacement))
-                        field.SetValue(copy, replacement);
+            foreach (var field in copy.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (field.GetValue(copy) is Component reference && copies.TryGetValue(reference, out var replacement))
+                    field.SetValue(copy, replacement);
         clone.transform.parent = parent;
         clone.transform.position = position;
         Engine.Wake([clone]);
@@ -154,7 +152,7 @@ public class SpriteRenderer : Component
 
 public class Collider2D : Component { }
 public class BoxCollider2D : Collider2D { public Vector2 size = new(1, 1); }
-public enum RigidbodySleepMode2D { NeverSleep, StartAwake, StartAsleep }
+public enum RigidbodySleepMode2D { NeverSleep }
 public class Rigidbody2D : Component { public RigidbodySleepMode2D sleepMode; }
 
 public class AudioSource : Component
@@ -181,15 +179,13 @@ public class ParticleSystem : Component
     public void Emit(int count) => particleCount += count;
 }
 
-// A screen of pixelWidth x pixelHeight pixels shows 2 * orthographicSize world units from top to bottom around the camera.
+// Orthographic: 48 pixels a world unit, the camera at the middle of a 640 x 480 screen.
 public class Camera : Component
 {
-    public float orthographicSize = 5;
-    public int pixelWidth = 640, pixelHeight = 480;
-    public static Camera main => Engine.scene.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
-    float UnitsPerPixel => 2 * orthographicSize / pixelHeight;
-    public Vector3 ScreenToWorldPoint(Vector3 p) => transform.position + new Vector3(p.x - pixelWidth / 2f, p.y - pixelHeight / 2f, p.z) * UnitsPerPixel;
-    public Vector3 WorldToScreenPoint(Vector3 p) => (p - transform.position) * (1 / UnitsPerPixel) + new Vector3(pixelWidth / 2f, pixelHeight / 2f, 0);
+    static readonly Vector3 middle = new(320, 240, 0);
+    public static Camera main => Engine.scene.Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
+    public Vector3 ScreenToWorldPoint(Vector3 p) => transform.position + (p - middle) * (1 / 48f);
+    public Vector3 WorldToScreenPoint(Vector3 p) => (p - transform.position) * 48 + middle;
 }
 
 public static class PlayerPrefs
@@ -197,10 +193,10 @@ public static class PlayerPrefs
     public static string path = Path.Combine(Path.GetTempPath(), "unity-stand-in.playerprefs");
     static Dictionary<string, float> values;
     static Dictionary<string, float> Values => values ??= !File.Exists(path) ? [] :
-        File.ReadAllLines(path).Select(l => l.Split('\t')).ToDictionary(p => p[0], p => float.Parse(p[1], CultureInfo.InvariantCulture));
+        File.ReadAllLines(path).Select(l => l.Split('\t')).ToDictionary(p => p[0], p => float.Parse(p[1]));
     public static float GetFloat(string key, float defaultValue = 0) => Values.GetValueOrDefault(key, defaultValue);
     public static void SetFloat(string key, float value) => Values[key] = value;
-    public static void Save() => File.WriteAllLines(path, Values.Select(p => p.Key + "\t" + p.Value.ToString(CultureInfo.InvariantCulture)));
+    public static void Save() => File.WriteAllLines(path, Values.Select(p => p.Key + "\t" + p.Value));
     internal static void Reload() => values = null;
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not Unity): the plain values, time, input and attributes that the game's scripts use.
+// Stand-in for the Unity engine, not Unity: the plain values, time, input and attributes that the scripts use.
 namespace UnityEngine;
 
 public struct Vector2
@@ -10,7 +10,6 @@ public struct Vector2
     public static Vector2 operator *(Vector2 a, float d) => new(a.x * d, a.y * d);
     public static implicit operator Vector3(Vector2 v) => new(v.x, v.y, 0);
     public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
-    public override string ToString() => $"({x:0.00}, {y:0.00})";
 }
 
 public struct Vector3
