@@ -52,7 +52,7 @@ public class Game
 
     void Build()
     {
-        Add<Camera>(Make("Main Camera", tag: "MainCamera"));
+        Add<Camera>(Make("Main Camera"));
         Resources.Import("nfo-font_6x8", Enumerable.Range(32, 96).Select(c => Blank(((char)c).ToString())).ToArray());
         var prefabs = Make("prefabs");
         prefabs.SetActive(false);

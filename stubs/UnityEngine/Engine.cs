@@ -7,7 +7,8 @@ public static class Engine
     internal static readonly List<GameObject> scene = [];
     internal static readonly List<Coroutine> coroutines = [];
     public static readonly List<AudioClip> soundsStarted = [];
-    static HashSet<(Collider2D body, Collider2D other)> touching = [];
+    static HashSet<(BoxCollider2D body, BoxCollider2D other)> touching = [];
+    const BindingFlags Declared = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
     static GameObject pressed;
     static Dictionary<FieldInfo, object> initialStatics;
 
@@ -17,7 +18,7 @@ public static class Engine
         var scripts = Assembly.Load("Assembly-CSharp");
         initialStatics ??= scripts.GetTypes().Concat(scripts.GetTypes().Select(t => t.BaseType).Where(b => b?.Assembly == scripts))
             .Where(t => !t.ContainsGenericParameters).Distinct()
-            .SelectMany(t => t.GetFields(BindingFlags.Static | Object.Declared))
+            .SelectMany(t => t.GetFields(BindingFlags.Static | Declared))
             .Where(f => !f.IsLiteral).ToDictionary(f => f, f => f.GetValue(null));
         foreach (var (field, value) in initialStatics) field.SetValue(null, value);
         scene.Clear(); coroutines.Clear(); soundsStarted.Clear(); touching.Clear();
@@ -86,7 +87,7 @@ public static class Engine
         var boxes = Boxes();
         var now = boxes.Where(b => b.GetComponent<Rigidbody2D>() != null)
             .SelectMany(body => boxes.Where(other => other != body && Overlap(body.transform.position, body.size, other.transform.position, other.size))
-            .Select(other => (body: (Collider2D)body, other: (Collider2D)other))).ToHashSet();
+            .Select(other => (body, other))).ToHashSet();
         foreach (var pair in now) Send(pair.body.gameObject, touching.Contains(pair) ? "OnTriggerStay2D" : "OnTriggerEnter2D", pair.other);
         foreach (var pair in touching.Except(now)) Send(pair.body.gameObject, "OnTriggerExit2D", pair.other);
         touching = now;
@@ -105,7 +106,7 @@ public static class Engine
     {
         for (var type = script.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
         {
-            var method = type.GetMethod(message, BindingFlags.Instance | Object.Declared);
+            var method = type.GetMethod(message, BindingFlags.Instance | Declared);
             if (method == null) continue;
             method.Invoke(script, BindingFlags.DoNotWrapExceptions, null, method.GetParameters().Length == 0 ? null : [argument], null);
             return;

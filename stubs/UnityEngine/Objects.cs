@@ -6,7 +6,6 @@ namespace UnityEngine;
 public class Object
 {
     public string name { get; set; }
-    internal const BindingFlags Declared = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
     public static void Destroy(Object obj) => (obj as GameObject)?.Remove();
     public static void DestroyImmediate(Object obj) => Destroy(obj);
